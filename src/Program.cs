@@ -9,7 +9,7 @@ namespace TheSuspect
 {
     class Program
     {
-        private static string HOST_URL = "https://suspect-images.example";
+        private static string HOST_URL = Environment.GetEnvironmentVariable("HOST_URL") ?? "https://suspect-images.example";
 
         static void Main(string[] args)
         {
