@@ -46,7 +46,7 @@ namespace TheSuspect
         }
         public static void downloadAndWriteToHtml(string htmlFile,List<string> res)
         {
-            WebClient myWebClient = new WebClient();
+            using WebClient myWebClient = new WebClient();
             foreach (string imgUrl in res)
             {
                 try
