@@ -36,7 +36,7 @@ namespace TheSuspect
 
             // Every path looks like "/norvodor/x.jpg", so Split('/') gives ["", "norvodor",
             // "x.jpg"] and index 2 is the file name.
-            colOfImages = hashTable.ToList().OrderBy(url => url.Split('/')[2]).ToList();
+            colOfImages = hashTable.OrderBy(url => url.Split('/')[2]).ToList();
             foreach (string l in colOfImages)
             {
                 // HOST_URL has no trailing slash because each path already starts with '/'.
@@ -53,7 +53,7 @@ namespace TheSuspect
                 {
                     // The file is saved in the current directory under the text after the last
                     // '/'.
-                    myWebClient.DownloadFile(imgUrl,imgUrl.Substring((imgUrl.LastIndexOf('/') + 1)));
+                    myWebClient.DownloadFile(imgUrl,imgUrl.Substring(imgUrl.LastIndexOf('/') + 1));
                 }
                 catch (Exception ex)
                 {
